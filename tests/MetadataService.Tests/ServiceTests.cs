@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
+using System.Security;
 using IxmeZo.Mseries.MetadataSrv;
 using Xunit;
 
@@ -9,6 +10,8 @@ namespace IxmeZo.Mseries.MetadataSrv.Tests
 {
     public class ServiceTests
     {
+        private class Callback : MarshalByRefObject { }
+
         [Fact]
         public void ServiceStartsServesAndClosesOnALine()
         {
@@ -30,6 +33,8 @@ namespace IxmeZo.Mseries.MetadataSrv.Tests
                         typeof(MetadataServer), "tcp://localhost:50000/IMetadataSrvAdmin");
                     Assert.Equal(typeof(MetadataServer).FullName, server.ToString());
                     Assert.Null(server.GetLifetimeService());
+                    // The channel deserializes at type filter level Low: a client object sent by reference is refused.
+                    Assert.Throws<SecurityException>(() => server.Equals(new Callback()));
 
                     service.StandardInput.WriteLine();
                     Assert.True(service.WaitForExit(30000));

@@ -33,12 +33,11 @@ namespace IxmeZo.Mseries.MetadataSrv
                 // Create a provider for our channel. The client and server chains are created automatically. 
                 BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                 BinaryClientFormatterSinkProvider clientProvider = new BinaryClientFormatterSinkProvider();
-                serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
-                // Set the security level to its maximum to allow passing objects of type RemotingException to the receiving client.
-                // Without this setting, passing RemotingException objects will cause an exception. 
-                // The receiving client can't deserialize RemotingException objects and instead receives ReqestFailedException.
-                // Setting the security level to its maximum allows deserializing of the RemotingException objects.
+                // Keep the security level at Low, the default: at Full any client of this unauthenticated channel could have
+                // arbitrary types deserialized on the server. RemotingException objects still reach the receiving client at Low.
+                // At Low the server refuses client objects sent in as callbacks; no member of MetadataServer takes one, so Full is not set.
                 //  This is necessary for receiving callback methods as the receiving callback objects need to receive valid RemotingExceptions.
 
                 // Create the TCP Channel port.
