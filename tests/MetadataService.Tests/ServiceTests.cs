@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Security;
-using IxmeZo.Mseries.MetadataSrv;
 using Xunit;
 
 namespace IxmeZo.Mseries.MetadataSrv.Tests
